@@ -19,31 +19,33 @@ public static class Program
     /// </summary>
     public static void BuildScene() {
         Engine.Reset();
-        GameObject camera = Make("Main Camera", new Vector3(1, 1, 1));
+        GameObject camera = Make();
         camera.AddComponent<Camera>();
         camera.AddComponent<ChangeViewMode>();
-        touchArea = Make("Touch Area", new Vector3(1, 1, 1));
+        touchArea = Make();
         touchArea.AddComponent<BoxCollider>();
         touchArea.AddComponent<DetectClick>();
-        GameObject player = Make("Player", new Vector3(2, 2, 2));
+        GameObject player = Make();
         player.transform.position = new Vector3(0, 0.1f, 0);
+        player.transform.localScale = new Vector3(2, 2, 2);
         player.AddComponent<Rigidbody>().isKinematic = true;
         player.AddComponent<BoxCollider>();
         player.AddComponent<MovePlayer>();
-        GameObject platform = new GameObject("Platform");
+        // The platform and star prefabs stay out of the scene.
+        GameObject platform = new GameObject();
         platform.transform.localScale = new Vector3(1, 0.25f, 1);
         platform.AddComponent<Rigidbody>().isKinematic = true;
         platform.AddComponent<BoxCollider>();
-        adButton = Make("Ad Button", new Vector3(1, 1, 1));
+        adButton = Make();
         adButton.AddComponent<AdClick>();
         adButton.AddComponent<BoxCollider>().enabled = false;
-        GameObject star = new GameObject("Star");
+        GameObject star = new GameObject();
         star.transform.localScale = new Vector3(0.5f, 0.5f, 1);
         star.AddComponent<SpriteRenderer>();
-        Make("Stars", new Vector3(1, 1, 1)).AddComponent<SpawnStars>().star = star;
+        Make().AddComponent<SpawnStars>().star = star;
         material = new Material();
-        Make("Colour", new Vector3(1, 1, 1)).AddComponent<ChangeColor>().material = material;
-        game = Make("Game Controller", new Vector3(1, 1, 1)).AddComponent<GameController>();
+        Make().AddComponent<ChangeColor>().material = material;
+        game = Make().AddComponent<GameController>();
         game.player = player;
         game.platform = platform;
         game.adButton = adButton;
@@ -55,15 +57,14 @@ public static class Program
         game.adText.enabled = false;
     }
 
-    private static GameObject Make(string name, Vector3 scale) {
-        GameObject obj = new GameObject(name);
-        obj.transform.localScale = scale;
+    private static GameObject Make() {
+        GameObject obj = new GameObject();
         Engine.scene.Add(obj);
         return obj;
     }
 
     private static Text Label(string text) {
-        Text label = Make(text, new Vector3(1, 1, 1)).AddComponent<Text>();
+        Text label = Make().AddComponent<Text>();
         label.text = text;
         return label;
     }

@@ -10,11 +10,9 @@ namespace UnityEngine
 {
     public class Object
     {
-        public string name;
-
         // A clone holds copies of the original's components and is put into the scene.
         public static GameObject Instantiate(GameObject original) {
-            GameObject copy = new GameObject(original.name + "(Clone)", original.components.Select(c => c.Copy()).ToList());
+            GameObject copy = new GameObject(original.components.Select(c => c.Copy()).ToList());
             Engine.scene.Add(copy);
             return copy;
         }
@@ -40,10 +38,9 @@ namespace UnityEngine
         internal readonly List<Component> components;
         public readonly Transform transform;
 
-        public GameObject(string name) : this(name, new List<Component> { new Transform() }) { }
+        public GameObject() : this(new List<Component> { new Transform() }) { }
 
-        internal GameObject(string name, List<Component> parts) {
-            this.name = name;
+        internal GameObject(List<Component> parts) {
             components = parts;
             parts.ForEach(c => c.gameObject = this);
             transform = GetComponent<Transform>();
@@ -85,7 +82,7 @@ namespace UnityEngine
         public Vector3 position;
         public Quaternion rotation = Quaternion.identity;
         public Vector3 localScale = new Vector3(1, 1, 1);
-        public Quaternion localRotation { get { return rotation; } set { rotation = value; } }
+        public Quaternion localRotation { get { return rotation; } }
 
         public void Rotate(Vector3 axis, float angle) {
             rotation = rotation * Quaternion.AngleAxis(angle, axis);
