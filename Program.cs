@@ -100,7 +100,8 @@ public static class Program
             else if (verb == "hold" && hasNumber) {
                 Press(touchArea, 540, number);
             }
-            else if (verb == "ad" && words.Length <= 2 && Enum.TryParse(words.Length == 2 ? words[1] : "finished", true, out Advertisement.nextResult) && Enum.IsDefined(Advertisement.nextResult)) {
+            else if (verb == "ad" && words.Length <= 2 && Enum.TryParse(words.Length == 2 ? words[1] : "finished", true, out ShowResult result) && Enum.IsDefined(result)) {
+                Advertisement.nextResult = result;
                 Press(adButton, 540, Time.deltaTime);
             }
             else {
