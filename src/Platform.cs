@@ -48,7 +48,7 @@ public class Platform : MonoBehaviour {
         Vector3 scale2 = new Vector3(1, 0.25f, 1);
         transform.position = Vector3.Lerp(startPosition, startPosition2, 7 * Time.deltaTime);
         transform.localScale = Vector3.Lerp(scale, scale2, 7 * Time.deltaTime);
-        if (startPosition2.y - transform.position.y < 0.05f && transform.localScale.x - scale2.x < 0.05f) {
+        if (Mathf.Abs(startPosition2.y - transform.position.y) < 0.05f && transform.localScale.x - scale2.x < 0.05f) {
             transform.localScale = scale2;
             return true;
         }
