@@ -47,8 +47,8 @@ public class GameController : MonoBehaviour {
         newPlatform = Instantiate(platform);
         // Width shrinks by 2% per point and height drops by 1/15 per point, clamped at 1 and -3.
         // At score 30 that gives a width of 1.2 and a height of -3.
-        float platformWidth = 3 * (float)(1 - System.Convert.ToDouble(score) / 50);
-        float platformHeight = -1 - (float)(System.Convert.ToDouble(score) / 15);
+        float platformWidth = 3 * (float)(1 - score / 50.0);
+        float platformHeight = -1 - score / 15f;
         if (platformHeight < -3) {
             platformHeight = -3;
         }
@@ -106,11 +106,9 @@ public class GameController : MonoBehaviour {
         // Velocities are compared as their rounded strings, so two almost equal values still count
         // as a match.
         if (newPlatform.GetComponent<Rigidbody>().velocity.ToString() == player.GetComponent<Rigidbody>().velocity.ToString() && StartPosNew) {
-            Quaternion rotation = player.transform.localRotation;
-            Vector3 v = rotation.eulerAngles;
             // The cube has landed flat only when its z rotation rounds to a multiple of 90; it
             // must stay that way for more than 5 consecutive fixed steps before 'next' fires.
-            if (Mathf.Round((float)System.Convert.ToDouble(v.z.ToString())) % 90 == 0) {
+            if (Mathf.Round(player.transform.localRotation.eulerAngles.z) % 90 == 0) {
                 i++;
                 if (i > 5) {
                     print("Event: Next");
