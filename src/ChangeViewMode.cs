@@ -18,7 +18,7 @@ public class ChangeViewMode : MonoBehaviour
         }
         else
         {
-            transform.rotation = Quaternion.Euler(new Vector3(0, 0, 0));
+            transform.rotation = Quaternion.identity;
             transform.position = new Vector3(0.4f, 4.5f, -2.751f);
         }
     }
@@ -66,7 +66,7 @@ public class ChangeViewMode : MonoBehaviour
     /// ever reaching it exactly.
     /// </summary>
     private bool To2D() {
-        Quaternion targetRotation = Quaternion.Euler(new Vector3(0,0,0));
+        Quaternion targetRotation = Quaternion.identity;
         Vector3 targetPosition = new Vector3(0.4f, 4.5f, -2.751f);
         transform.rotation = Quaternion.Lerp(transform.rotation, targetRotation, 3 * Time.deltaTime);
         transform.position = Vector3.Lerp(transform.position, targetPosition, 3 * Time.deltaTime);

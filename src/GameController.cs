@@ -123,7 +123,7 @@ public class GameController : MonoBehaviour {
             i = 0;
         }
         if (next) {
-            player.transform.rotation = Quaternion.Euler(new Vector3(0, 0, 0));
+            player.transform.rotation = Quaternion.identity;
             bool chk = player.GetComponent<MovePlayer>().MoveToStart(newPlatform.transform.position.x);
             bool chk1 = oldPlatform.GetComponent<Platform>().MoveToEndPosition();
             bool chk2 = newPlatform.GetComponent<Platform>().TransformToStartPlatform();
@@ -222,7 +222,7 @@ public class GameController : MonoBehaviour {
                     game = true;
                     player.transform.position = new Vector3(player.transform.position.x, 2.275f);
                     player.transform.localScale = new Vector3(1, 1, 1);
-                    player.transform.rotation = Quaternion.Euler(new Vector3(0, 0, 0));
+                    player.transform.rotation = Quaternion.identity;
                     DetectClick.currentEvent = 0;
                     firstClick = false;
                     SpawnOldPlatform();

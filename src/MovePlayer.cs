@@ -60,7 +60,7 @@ public class MovePlayer : MonoBehaviour
         Vector3 scale2 = new Vector3(1, 1, 1);
         transform.position = Vector3.Lerp(startPosition, startPosition2, 7 * Time.deltaTime);
         transform.localScale = Vector3.Lerp(scale, scale2, 7 * Time.deltaTime);
-        transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.Euler(new Vector3(0,0,0)), 10 * Time.deltaTime);
+        transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.identity, 10 * Time.deltaTime);
         // Uses the position from before this step, and returns true at once when the cube already
         // starts at 2.275 or above.
         if (startPosition2.y - startPosition.y < 0.05f) {

@@ -57,7 +57,7 @@ public class SpawnStars : MonoBehaviour
     }
 
     private void spawn() {
-        for (int i = 0; i < 50; i++) {
+        for (int i = 0; i < stars.Length; i++) {
             // Speed lies between 0.5 and 1 and also sets brightness, so faster stars are brighter.
             Vector3 pos = new Vector3(Random.Range(-3.5f, 4.2f), Random.Range(-10, 5f), 3);
             speed[i] = Random.Range(0.5f, 1f);
