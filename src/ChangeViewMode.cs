@@ -6,7 +6,7 @@ public class ChangeViewMode : MonoBehaviour
     /// 0 is the tilted 3D camera and 1 is the flat 2D camera; the choice persists in PlayerPrefs.
     /// </summary>
     private int viewMode;
-    private bool chk = false;
+    private bool changingView = false;
     private bool done = false;
     
     private void Start() {
@@ -27,20 +27,20 @@ public class ChangeViewMode : MonoBehaviour
         // Event 10 is consumed here and reset to 0 so the hold is handled once and never reaches
         // MovePlayer.
         if (DetectClick.currentEvent == 10) {           
-            chk = true;
+            changingView = true;
             DetectClick.currentEvent = 0;
         }
-        if (chk) {
+        if (changingView) {
             if (viewMode == 0)
             {
-                // The transition runs across many frames; chk stays true until the rotation check
-                // reports arrival.
+                // The transition runs across many frames; changingView stays true until the rotation
+                // check reports arrival.
                 done = To2D();
                 if (done)
                 {
                     // One extra lerp step after arrival closes part of the gap still left.
                     To2D();                
-                    chk = false;
+                    changingView = false;
                     viewMode = 1;
                     // DetectClick reads this key every frame, so saving it here also moves the
                     // left/right split point.
@@ -53,7 +53,7 @@ public class ChangeViewMode : MonoBehaviour
                 if (done)
                 {
                     To3D();
-                    chk = false;
+                    changingView = false;
                     viewMode = 0;
                     PlayerPrefs.SetInt("ViewMode", viewMode);
                 }

@@ -7,7 +7,7 @@ public class DetectClick : MonoBehaviour
     /// </summary>
     public static byte currentEvent = 0; // 0 - null click, 1 - left, 2 - right, 10 - change view mode
     private float time;
-    private bool chk = false;
+    private bool isTap = false;
     private float offset;
     
     private void OnMouseDown() {
@@ -15,7 +15,7 @@ public class DetectClick : MonoBehaviour
     }
 
     private void OnMouseUp() {
-        if (chk) {
+        if (isTap) {
             float clickPosX = Camera.main.ScreenToWorldPoint(Input.mousePosition).x;
             // While input is locked a tap still posts a nonzero event, which the menu needs to
             // start or restart.
@@ -35,14 +35,14 @@ public class DetectClick : MonoBehaviour
     }
     
     private void OnMouseDrag() {
-        // A drag held for more than one second is a view change; chk then blocks the release from
+        // A drag held for more than one second is a view change; isTap then blocks the release from
         // also counting as a tap.
         if (Time.time - time > 1) {
             currentEvent = 10;
-            chk = false;
+            isTap = false;
         }
         else {
-            chk = true;
+            isTap = true;
         }
     }
 

@@ -124,12 +124,12 @@ public class GameController : MonoBehaviour {
         }
         if (next) {
             player.transform.rotation = Quaternion.identity;
-            bool chk = player.GetComponent<MovePlayer>().MoveToStart(newPlatform.transform.position.x);
-            bool chk1 = oldPlatform.GetComponent<Platform>().MoveToEndPosition();
-            bool chk2 = newPlatform.GetComponent<Platform>().TransformToStartPlatform();
+            bool playerAtStart = player.GetComponent<MovePlayer>().MoveToStart(newPlatform.transform.position.x);
+            bool oldPlatformAtEnd = oldPlatform.GetComponent<Platform>().MoveToEndPosition();
+            bool newPlatformAtStart = newPlatform.GetComponent<Platform>().TransformToStartPlatform();
             // Advances only when all three animations have finished, so the score rises once for
             // each landing.
-            if (chk && chk1 && chk2) {
+            if (playerAtStart && oldPlatformAtEnd && newPlatformAtStart) {
                 print("Event Next Done");
                 score++;
                 Destroy(oldPlatform);

@@ -15,7 +15,7 @@ public class SpawnStars : MonoBehaviour
     private Vector3[] target = new Vector3[50];
     private float[] speed = new float[50];
     private int i;
-    private bool chk;
+    private bool streaking;
     
     private void Start() {
         spawn();
@@ -24,14 +24,14 @@ public class SpawnStars : MonoBehaviour
     private void FixedUpdate() {
         foreach(var newStar in stars)
         {
-            // chk is shared by all stars, so whether the next star animates depends on the star
-            // before it; the sweep goes on while any star is still moving.
-            if (GameController.next || GameController.restart || chk) {
+            // streaking is shared by all stars, so whether the next star animates depends on the
+            // star before it; the sweep goes on while any star is still moving.
+            if (GameController.next || GameController.restart || streaking) {
                 if (Mathf.Abs(newStar.transform.position.y - (target[i].y + 4 * speed[i])) < 0.5) {
-                    chk = false;
+                    streaking = false;
                 }
                 else {
-                    chk = true;
+                    streaking = true;
                 }
                 // Faster stars move further: the goal is 4 * speed above the last drift position,
                 // which is 2 to 4 units.
