@@ -55,15 +55,15 @@ public class MovePlayer : MonoBehaviour
     /// </summary>
     public bool MoveToStart(float x) {
         Vector3 startPosition = transform.position;
-        Vector3 startPosition2 = new Vector3(x, 2.275f, 0);
+        Vector3 targetPosition = new Vector3(x, 2.275f, 0);
         Vector3 scale = transform.localScale;
-        Vector3 scale2 = new Vector3(1, 1, 1);
-        transform.position = Vector3.Lerp(startPosition, startPosition2, 7 * Time.deltaTime);
-        transform.localScale = Vector3.Lerp(scale, scale2, 7 * Time.deltaTime);
+        Vector3 targetScale = new Vector3(1, 1, 1);
+        transform.position = Vector3.Lerp(startPosition, targetPosition, 7 * Time.deltaTime);
+        transform.localScale = Vector3.Lerp(scale, targetScale, 7 * Time.deltaTime);
         transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.identity, 10 * Time.deltaTime);
         // Uses the position from before this step, and returns true at once when the cube already
         // starts at 2.275 or above.
-        if (startPosition2.y - startPosition.y < 0.05f) {
+        if (targetPosition.y - startPosition.y < 0.05f) {
             return true;
         }
         else {
@@ -77,12 +77,12 @@ public class MovePlayer : MonoBehaviour
     /// </summary>
     public bool MenuPosition() {
         Vector3 startPosition = transform.position;
-        Vector3 startPosition2 = new Vector3(0, 0.1f, 0);
+        Vector3 targetPosition = new Vector3(0, 0.1f, 0);
         Vector3 scale = transform.localScale;
-        Vector3 scale2 = new Vector3(2f,2f, 2f);
-        transform.position = Vector3.Lerp(startPosition, startPosition2, 5 * Time.deltaTime);
-        transform.localScale = Vector3.Lerp(scale, scale2, 5 * Time.deltaTime);
-        if (startPosition2.y - startPosition.y < 0.05f) {
+        Vector3 targetScale = new Vector3(2f,2f, 2f);
+        transform.position = Vector3.Lerp(startPosition, targetPosition, 5 * Time.deltaTime);
+        transform.localScale = Vector3.Lerp(scale, targetScale, 5 * Time.deltaTime);
+        if (targetPosition.y - startPosition.y < 0.05f) {
             return true;
         }
         else {

@@ -9,9 +9,9 @@ public class Platform : MonoBehaviour {
     float speed = 0.0275f + GameController.score / 6200.0f;
     public bool MoveToStartPosition(float x) {
         Vector3 startPosition = transform.position;
-        Vector3 startPosition2 = new Vector3(x, startPosition.y, 0);
-        transform.position = Vector3.Lerp(startPosition, startPosition2, 7 * Time.deltaTime);
-        if (Mathf.Abs(transform.position.x - startPosition2.x) < 0.2f) {
+        Vector3 targetPosition = new Vector3(x, startPosition.y, 0);
+        transform.position = Vector3.Lerp(startPosition, targetPosition, 7 * Time.deltaTime);
+        if (Mathf.Abs(transform.position.x - targetPosition.x) < 0.2f) {
             return true;
         }
         else {
@@ -43,13 +43,13 @@ public class Platform : MonoBehaviour {
     /// </summary>
     public bool TransformToStartPlatform() {
         Vector3 startPosition = transform.position;
-        Vector3 startPosition2 = new Vector3(startPosition.x, 1.65f, 0);
+        Vector3 targetPosition = new Vector3(startPosition.x, 1.65f, 0);
         Vector3 scale = transform.localScale;
-        Vector3 scale2 = new Vector3(1, 0.25f, 1);
-        transform.position = Vector3.Lerp(startPosition, startPosition2, 7 * Time.deltaTime);
-        transform.localScale = Vector3.Lerp(scale, scale2, 7 * Time.deltaTime);
-        if (Mathf.Abs(startPosition2.y - transform.position.y) < 0.05f && transform.localScale.x - scale2.x < 0.05f) {
-            transform.localScale = scale2;
+        Vector3 targetScale = new Vector3(1, 0.25f, 1);
+        transform.position = Vector3.Lerp(startPosition, targetPosition, 7 * Time.deltaTime);
+        transform.localScale = Vector3.Lerp(scale, targetScale, 7 * Time.deltaTime);
+        if (Mathf.Abs(targetPosition.y - transform.position.y) < 0.05f && transform.localScale.x - targetScale.x < 0.05f) {
+            transform.localScale = targetScale;
             return true;
         }
         else {
@@ -59,10 +59,10 @@ public class Platform : MonoBehaviour {
     
     public bool MoveToEndPosition() {
         Vector3 startPosition = transform.position;
-        Vector3 startPosition2 = new Vector3(startPosition.x, 8, 0);
-        transform.position = Vector3.Lerp(startPosition, startPosition2, 7 * Time.deltaTime);
+        Vector3 targetPosition = new Vector3(startPosition.x, 8, 0);
+        transform.position = Vector3.Lerp(startPosition, targetPosition, 7 * Time.deltaTime);
         // The 0.5 margin below 8 lets the rise finish sooner than the tighter checks elsewhere.
-        if (startPosition2.y - transform.position.y < 0.5f) {
+        if (targetPosition.y - transform.position.y < 0.5f) {
             return true;
         }
         else {
