@@ -19,7 +19,7 @@ public class GameController : MonoBehaviour {
     public static bool next = false, continueGame;
     public static bool adWatched;
     public GameObject adButton;
-    private int i;
+    private int flatSteps;
     private bool firstClick;
     private int playedCount;
     public static int score;
@@ -109,18 +109,18 @@ public class GameController : MonoBehaviour {
             // The cube has landed flat only when its z rotation rounds to a multiple of 90; it
             // must stay that way for more than 5 consecutive fixed steps before 'next' fires.
             if (Mathf.Round(player.transform.localRotation.eulerAngles.z) % 90 == 0) {
-                i++;
-                if (i > 5) {
+                flatSteps++;
+                if (flatSteps > 5) {
                     print("Event: Next");
                     next = true;
                 }
             }
             else {
-                i = 0;
+                flatSteps = 0;
             }
         }
         else {
-            i = 0;
+            flatSteps = 0;
         }
         if (next) {
             player.transform.rotation = Quaternion.identity;
