@@ -33,8 +33,8 @@ public class ChangeViewMode : MonoBehaviour
         if (changingView) {
             if (viewMode == 0)
             {
-                // The transition runs across many frames; changingView stays true until the rotation
-                // check reports arrival.
+                // The transition runs across many frames; changingView stays true until the
+                // rotation check reports arrival.
                 done = To2D();
                 if (done)
                 {
